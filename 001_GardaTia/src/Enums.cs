@@ -295,6 +295,20 @@ namespace GardaTia
     }
 
     /// <summary>
+    /// Type of the device that sends a CallBack event (its sender).
+    /// </summary>
+    public enum IDT_DEVICE_Types
+    {
+    }
+
+    /// <summary>
+    /// State of the device that a CallBack event reports.
+    /// </summary>
+    public enum DeviceState
+    {
+    }
+
+    /// <summary>
     /// No member has the value 0. A default-initialised EMV_CALLBACK_TYPE therefore names no
     /// member, and Enum.IsDefined returns false for it.
     /// </summary>
