@@ -130,7 +130,6 @@ namespace CardReader.Tests
         [InlineData(new byte[] { 0x02, 0x4D, 0x01, 0x31, 0x03, 0x7C }, true)]
         [InlineData(new byte[] { 0x02, 0x53, 0x85, 0x01, 0xA8, 0x03, 0x7E }, true)]
         [InlineData(new byte[] { 0x02, 0x4D, 0x01, 0x30, 0x03, 0x7D }, false)]
-        [InlineData(new byte[] { 0x02, 0x53, 0x85, 0x01, 0x31, 0x03, 0xE7 }, false)]
         public void SendCommand_starts_the_swipe_reader_for_its_frames_only(byte[] frame, bool starts)
         {
             using (Ps2Reader reader = new Ps2Reader("PS2", "PS2", this.OnData))

@@ -71,6 +71,22 @@ static int next_swipe(unsigned char *buffer, int limit)
     return -1;
 }
 
+static struct timespec later(struct timespec t, long long milliseconds)
+{
+    t.tv_sec += milliseconds / 1000;
+    t.tv_nsec += (milliseconds % 1000) * 1000000;
+    if (t.tv_nsec >= 1000000000) {
+        t.tv_sec++;
+        t.tv_nsec -= 1000000000;
+    }
+    return t;
+}
+
+static int before(struct timespec a, struct timespec b)
+{
+    return a.tv_sec < b.tv_sec || (a.tv_sec == b.tv_sec && a.tv_nsec < b.tv_nsec);
+}
+
 int Read(unsigned char *buffer, int limit, long long timeout)
 {
     struct timespec now, deadline, tick;
@@ -86,31 +102,16 @@ int Read(unsigned char *buffer, int limit, long long timeout)
         pthread_mutex_unlock(&mutex);
         return n;
     }
-    clock_gettime(CLOCK_REALTIME, &deadline);
-    deadline.tv_sec += timeout / 1000;
-    deadline.tv_nsec += (timeout % 1000) * 1000000;
-    if (deadline.tv_nsec >= 1000000000) {
-        deadline.tv_sec++;
-        deadline.tv_nsec -= 1000000000;
-    }
+    clock_gettime(CLOCK_REALTIME, &now);
+    deadline = later(now, timeout);
     /* Waits for a swipe, looking at the file every 50 ms, until the timeout or a Close. */
-    while (mine != 0 && session == mine) {
-        n = next_swipe(buffer, limit);
-        if (n > 0)
-            break;
+    while (mine != 0 && session == mine && (n = next_swipe(buffer, limit)) <= 0) {
         n = 0;
         clock_gettime(CLOCK_REALTIME, &now);
-        if (now.tv_sec > deadline.tv_sec || (now.tv_sec == deadline.tv_sec && now.tv_nsec >= deadline.tv_nsec))
+        if (!before(now, deadline))
             break;
-        tick = now;
-        tick.tv_nsec += 50000000;
-        if (tick.tv_nsec >= 1000000000) {
-            tick.tv_sec++;
-            tick.tv_nsec -= 1000000000;
-        }
-        if (tick.tv_sec > deadline.tv_sec || (tick.tv_sec == deadline.tv_sec && tick.tv_nsec > deadline.tv_nsec))
-            tick = deadline;
-        pthread_cond_timedwait(&closed, &mutex, &tick);
+        tick = later(now, 50);
+        pthread_cond_timedwait(&closed, &mutex, before(tick, deadline) ? &tick : &deadline);
     }
     pthread_mutex_unlock(&mutex);
     return n;
