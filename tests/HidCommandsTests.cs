@@ -23,7 +23,7 @@ namespace CardReader.Tests
             {
                 byte[] version = new HidCommands(device.SafeFileHandle).IssueCommand(0x02, 0x52, 0x22, 0x03);
 
-                Assert.Equal("STAND-IN READER V1.0", Encoding.ASCII.GetString(version));
+                Assert.Equal(Ps2ReaderTests.Version, Encoding.ASCII.GetString(version));
             }
         }
 

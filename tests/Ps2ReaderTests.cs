@@ -15,7 +15,7 @@ namespace CardReader.Tests
     /// </summary>
     public class Ps2ReaderTests : IDisposable
     {
-        private const string Version = "STAND-IN READER V1.0";
+        internal const string Version = "STAND-IN READER V1.0";
         private static readonly byte[] StartSwipes = { 0x02, 0x4D, 0x01, 0x31, 0x03, 0x7C };
 
         private readonly string slot = Path.GetTempFileName();

@@ -40,7 +40,6 @@ void Close(void)
 {
     pthread_mutex_lock(&mutex);
     session = 0;
-    answer_length = 0;
     pthread_cond_broadcast(&closed);
     pthread_mutex_unlock(&mutex);
 }
