@@ -35,6 +35,7 @@ namespace GalreLor
         {
             if (callback == null)
             {
+                GC.SuppressFinalize(this);
                 throw new ArgumentNullException("callback");
             }
 
