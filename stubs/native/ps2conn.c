@@ -17,7 +17,6 @@ static char swipes[4096];
 static long swipes_read;           /* bytes of the swipe file already taken */
 static unsigned char answer[256];
 static int answer_length;
-static int format_type;
 
 int Open(const char *name)
 {
@@ -137,5 +136,5 @@ int DoLockPS2KB(int lock)
 
 void KBFormatType(int type)
 {
-    format_type = type;
+    (void)type;
 }
