@@ -58,7 +58,7 @@ namespace GalreLor
             byte[] command = new byte[FeatureReportByteLength];
 
             byte success;
-            if (data.Length < FeatureReportByteLength)
+            if (data.Length < FeatureReportByteLength - 1)
             {
                 Array.Copy(data, 0, command, 1, data.Length);
                 command[data.Length + 1] = PosHelper.GetLRC(data, data.Length);
@@ -75,12 +75,12 @@ namespace GalreLor
 
                     byte[] commandTmp2 = new byte[FeatureReportByteLength];
                     Array.Copy(data, 8, commandTmp2, 1, 8);
-                    success = NativeMethods.HidD_SetFeature(HidHandle, commandTmp2, FeatureReportByteLength);
+                    success &= NativeMethods.HidD_SetFeature(HidHandle, commandTmp2, FeatureReportByteLength);
 
                     byte[] commandTmp3 = new byte[FeatureReportByteLength];
                     Array.Copy(data, 16, commandTmp3, 1, 6);
                     commandTmp3[7] = PosHelper.GetLRC(data, data.Length);
-                    success = NativeMethods.HidD_SetFeature(HidHandle, commandTmp3, FeatureReportByteLength);
+                    success &= NativeMethods.HidD_SetFeature(HidHandle, commandTmp3, FeatureReportByteLength);
                 }
                 else
                 {
@@ -89,9 +89,9 @@ namespace GalreLor
                     success = NativeMethods.HidD_SetFeature(HidHandle, commandTmp1, FeatureReportByteLength);
 
                     byte[] commandTmp2 = new byte[FeatureReportByteLength];
-                    Array.Copy(data, 8, commandTmp2, 1, 6);
-                    commandTmp2[7] = PosHelper.GetLRC(data, data.Length);
-                    success = NativeMethods.HidD_SetFeature(HidHandle, commandTmp2, FeatureReportByteLength);
+                    Array.Copy(data, 8, commandTmp2, 1, data.Length - 8);
+                    commandTmp2[data.Length - 7] = PosHelper.GetLRC(data, data.Length);
+                    success &= NativeMethods.HidD_SetFeature(HidHandle, commandTmp2, FeatureReportByteLength);
                 }
             }
 
