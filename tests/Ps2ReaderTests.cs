@@ -176,6 +176,29 @@ namespace CardReader.Tests
         }
 
         [Fact]
+        public void A_second_start_while_the_swipe_reader_runs_starts_no_other_one()
+        {
+            // A callback exception ends the read thread that ran it, so only another one reads a
+            // second swipe.
+            int calls = 0;
+            using (Ps2Reader reader = new Ps2Reader("PS2", "PS2", data => { Interlocked.Increment(ref calls); throw new InvalidOperationException(); }))
+            {
+                reader.OpenDevice(true);
+                reader.sendCommand(StartSwipes);
+                reader.sendCommand(StartSwipes);
+                this.Swipe("%B4111111111111111^CARD/ONE^3012?");
+                this.Swipe("%B4111111111111111^CARD/TWO^3012?");
+                Thread.Sleep(500);
+                Assert.Equal(1, Volatile.Read(ref calls));
+
+                reader.sendCommand(StartSwipes);
+                this.Swipe("%B4111111111111111^CARD/THREE^3012?");
+                Thread.Sleep(500);
+                Assert.Equal(2, Volatile.Read(ref calls));
+            }
+        }
+
+        [Fact]
         public void A_closed_reader_delivers_no_swipe_and_a_disposed_one_does_not_open()
         {
             Ps2Reader reader = new Ps2Reader("PS2", "PS2", this.OnData);

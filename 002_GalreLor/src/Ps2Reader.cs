@@ -366,10 +366,16 @@ namespace GalreLor
                 }
 
                 // A six-byte command ending in 0x7C or 0x7F, or a seven-byte one ending in 0x7E or
-                // 0x7F, starts a new read thread.
+                // 0x7F, starts a new read thread, unless one still runs and would race it for the
+                // data.
                 if ((cmd.Length == 6 && (cmd[5] == 0x7C || cmd[5] == 0x7F)) ||
                     (cmd.Length == 7 && (cmd[6] == 0x7E || cmd[6] == 0x7F)))
                 {
+                    if (this.ReadThread != null && this.ReadThread.IsAlive)
+                    {
+                        return rdata;
+                    }
+
                     // The events are reset before the thread starts, so WaitOne below waits for
                     // this thread's Set and not for one left by an earlier thread.
                     this.ThreadTerminating.Reset();
@@ -393,6 +399,11 @@ namespace GalreLor
                     if (rdata[3] == 0x33 ||rdata[3] == 0x34)
                     {
                         HookSDK.KBFormatType(2);
+                    }
+
+                    if (this.ReadThread != null && this.ReadThread.IsAlive)
+                    {
+                        return rdata;
                     }
 
                     this.ThreadTerminating.Reset();
