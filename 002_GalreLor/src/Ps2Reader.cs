@@ -519,6 +519,7 @@ namespace GalreLor
                     }
                 }
 
+                HookSDK.DoLockPS2KB(false);
                 return false;
             }
 
@@ -562,6 +563,7 @@ namespace GalreLor
                         return ver;
                     }
                 }
+                HookSDK.DoLockPS2KB(false);
                 return ver;
             }
 
