@@ -629,7 +629,7 @@ namespace GalreLor
         {
             #region System.Runtime.InteropServices.DllImport
 
-            [DllImport("PS2Conn.dll")]
+            [DllImport("PS2Conn.dll", SetLastError = true)]
             internal static extern int Open(string pszName);
 
             [DllImport("PS2Conn.dll")]
