@@ -332,9 +332,10 @@ namespace GalreLor
                 {
                     Logger.Error(this.devicename, Strings.IDS_ERROR_OPENING_DEVICE, e);
                     StopReading();
+                    strversion = null;
                 }
 
-                // Null when Open failed or the reader gave no version reply.
+                // Null when Open or a mode command failed, or the reader gave no version reply.
                 return strversion;
             }
 
